@@ -64,6 +64,7 @@ namespace VELLANIA.Android
             //Whenever  any operation like page cloe, page move forward or page back, and when we get the data 
             //then following handler will start working
             web.SetWebViewClient((WebViewClient)new VELLANIAWebViewClient(this));
+            web.SetWebChromeClient(new VELLANIAWebChromeClient(web, this));
 
             // Loads only after both clients are attached, so the first page already gets SSL,
             // print and download handling.
