@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Android.App;
-using Android.Runtime;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
@@ -16,33 +15,34 @@ string line;
 while ((line = Console.ReadLine()) != null && line != "quit")
 {
     var words = line.Split(' ', 3);
-    var screen = Dialog.Current?.ContentView ?? Activity.Current.ContentView;
-    try
+    var id = words.Length > 1 ? typeof(VELLANIA.Android.Resource.Id).GetField(words[1])?.GetValue(null) as int? : null;
+    var view = id == null ? null : (Dialog.Current?.ContentView ?? Activity.Current.ContentView).FindViewById<View>(id.Value);
+    var menu = new Menu();
+    if (words[0] == "menu")
     {
-        switch (words[0])
-        {
-            case "menu":
-                var menu = new Menu();
-                Activity.Current.OnCreateOptionsMenu(menu);
-                Activity.Current.OnOptionsItemSelected(menu.Items.Single(i => i.ItemId == ResourceIdManager.GetId(app, "Id", words[1])));
-                break;
-            case "type":
-                screen.FindViewById<TextView>(ResourceIdManager.GetId(app, "Id", words[1])).Text = words.Length > 2 ? words[2] : "";
-                break;
-            case "click":
-                screen.FindViewById<View>(ResourceIdManager.GetId(app, "Id", words[1])).PerformClick();
-                break;
-            case "open":
-                Views(Activity.Current.ContentView).OfType<WebView>().First().LoadUrl(words[1]);
-                break;
-            default:
-                Console.WriteLine("actions: menu ID | type ID TEXT | click ID | open URL | quit");
-                break;
-        }
+        Activity.Current.OnCreateOptionsMenu(menu);
     }
-    catch (Exception e) when (e is InvalidOperationException || e is IndexOutOfRangeException || e is NullReferenceException)
+    var item = menu.Items.FirstOrDefault(i => i.ItemId == id);
+
+    if (item != null)
     {
-        Console.WriteLine("no such item on the screen: " + line);
+        Activity.Current.OnOptionsItemSelected(item);
+    }
+    else if (words[0] == "type" && view is TextView text)
+    {
+        text.Text = words.Length > 2 ? words[2] : "";
+    }
+    else if (words[0] == "click" && view != null)
+    {
+        view.PerformClick();
+    }
+    else if (words[0] == "open" && words.Length > 1)
+    {
+        Views(Activity.Current.ContentView).OfType<WebView>().First().LoadUrl(words[1]);
+    }
+    else
+    {
+        Console.WriteLine("no such action or item on the screen: " + line + " (menu ID, type ID TEXT, click ID, open URL, quit)");
     }
 }
 

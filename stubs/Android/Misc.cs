@@ -20,12 +20,12 @@ namespace Android.Runtime
         }
 
         /// <summary>The number of resource NAME of KIND ("Id", "Layout", "Menu") in the app's Resource class.</summary>
-        public static int GetId(Assembly app, string kind, string name)
+        internal static int GetId(Assembly app, string kind, string name)
         {
             return (int)Fields(app, kind).Single(f => f.Name == name).GetValue(null);
         }
 
-        public static string GetName(Assembly app, string kind, int id)
+        internal static string GetName(Assembly app, string kind, int id)
         {
             return Fields(app, kind).First(f => (int)f.GetValue(null) == id).Name;
         }
