@@ -8,10 +8,11 @@ using Java.IO;
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 
 /// <summary>
-/// WebView download handler. It queues the file with DownloadManager, then polls for it on the
-/// calling thread and opens it in a viewer.
+/// WebView download handler. It queues the file with DownloadManager, then polls for it without
+/// blocking the calling thread and opens it in a viewer.
 /// </summary>
 public class DownloadListener : Java.Lang.Object, IDownloadListener
 {
@@ -22,7 +23,7 @@ public class DownloadListener : Java.Lang.Object, IDownloadListener
         _activity = activity;
     }
 
-    public void OnDownloadStart(string url, string userAgent, string contentDisposition, string mimetype, long contentLength)
+    public async void OnDownloadStart(string url, string userAgent, string contentDisposition, string mimetype, long contentLength)
     {
 
         var request = new DownloadManager.Request(Android.Net.Uri.Parse(url));
@@ -44,7 +45,7 @@ public class DownloadListener : Java.Lang.Object, IDownloadListener
         request.SetDestinationInExternalPublicDir(Android.OS.Environment.DirectoryDownloads, fileName);
         var downloadManager = (DownloadManager)_activity.GetSystemService(Context.DownloadService);
 
-        downloadManager.Enqueue(request);
+        var downloadId = downloadManager.Enqueue(request);
         Toast.MakeText(_activity, "Downloading File", ToastLength.Long).Show();
 
         // The viewer intent always declares PDF, whatever mimetype the server sent.
@@ -57,16 +58,18 @@ public class DownloadListener : Java.Lang.Object, IDownloadListener
 
         bool foundFile = false;
 
-        // Polls once a second for up to 120 seconds, about two minutes, blocking this thread. The
-        // file can appear before its download has finished.
+        // Polls once a second for up to 120 seconds, about two minutes, without blocking this
+        // thread, until this download has finished, then takes the file where it was saved.
         for (var a = 0; a < 120; a++)
         {
-            if (System.IO.File.Exists(documentPath))
+            using var cursor = downloadManager.InvokeQuery(new DownloadManager.Query().SetFilterById(downloadId));
+            if (cursor.MoveToFirst() && cursor.GetInt(cursor.GetColumnIndex(DownloadManager.ColumnStatus)) == (int)DownloadStatus.Successful)
             {
+                documentPath = new System.Uri(cursor.GetString(cursor.GetColumnIndex(DownloadManager.ColumnLocalUri))).LocalPath;
                 foundFile = true;
                 break;
             }
-            Thread.Sleep(1000);
+            await Task.Delay(1000);
         }
 
         if (foundFile)
@@ -86,7 +89,7 @@ public class DownloadListener : Java.Lang.Object, IDownloadListener
             }
             catch (System.Exception e)
             {
-                Toast.MakeText(_activity.ApplicationContext, "No Application Available to View PDF", ToastLength.Long).Show();
+                Toast.MakeText(_activity.ApplicationContext, e is ActivityNotFoundException ? "No Application Available to View PDF" : e.Message, ToastLength.Long).Show();
             }
         }
         else

@@ -24,12 +24,16 @@ public class SetupDialog : DialogFragment
     }
 
     /// <summary>
-    /// The activity is held so Save can recreate it. The fragment is built with this constructor,
-    /// not a parameterless one.
+    /// The activity is held so Save can recreate it. Android restores the fragment with the
+    /// parameterless constructor; Save then recreates the activity that it is attached to.
     /// </summary>
     public SetupDialog(Activity activity)
     {
         _activity = activity;
+    }
+
+    public SetupDialog()
+    {
     }
 
     public override Dialog OnCreateDialog(Bundle savedInstanceState)
@@ -84,7 +88,7 @@ public class SetupDialog : DialogFragment
                     VELLANIA.Android.VellaniaAppSetting.SaveSetting(VELLANIA.Android.VellaniaAppSetting.ENVIRONMENT_DOMAIN_KEY, TEST_DOMAIN);
                 }
                 //Update the application
-                _activity.Recreate();
+                (_activity ?? Activity).Recreate();
                 // Recreate goes first so the activity reloads and reads the new domain in LoadURL.
                 Dismiss();
             };

@@ -49,7 +49,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Download_of_a_portal_file_carries_the_session_and_opens_the_saved_file()
+    public void Download_of_a_portal_file_carries_the_session_and_opens_the_saved_file_while_the_app_responds()
     {
         var pdf = Encoding.ASCII.GetBytes("%PDF-1.4 report");
         using var portal = new Portal((request, response) =>
@@ -61,6 +61,7 @@ public class JobTests
             }
             else if (request.Cookies["session"]?.Value == "42" && request.UserAgent.EndsWith(UserAgentMarker))
             {
+                System.Threading.Thread.Sleep(500); // a slow download
                 response.AppendHeader("Content-Disposition", "attachment; filename=\"report.pdf\"");
                 Portal.Send(response, "application/pdf", pdf);
             }
@@ -71,19 +72,26 @@ public class JobTests
         });
         var phone = new Phone();
         phone.Save("AccessEnvironment", portal.Url);
+        File.WriteAllText(Path.Combine(phone.Downloads, "report.pdf"), "an earlier report");
 
-        var screen = phone.Run($"open {portal.Url}files/7\n");
-        var file = Path.Combine(phone.Downloads, "report.pdf");
+        var screen = phone.Run($"open {portal.Url}files/7\nmenu setup\n");
+        var file = Path.Combine(phone.Downloads, "report-1.pdf");
         Assert.Contains("toast: Downloading File", screen);
         Assert.Contains($"intent: android.intent.action.VIEW {new Uri(file).AbsoluteUri} application/pdf", screen);
+        Assert.True(screen.IndexOf("dialog: ") < screen.IndexOf("intent: "));
         Assert.Equal(pdf, File.ReadAllBytes(file));
     }
 
     [Fact]
-    public async Task Responsecontainer_page_is_printed_to_the_saved_printer_and_a_bad_mac_is_toasted()
+    public async Task Responsecontainer_page_is_printed_while_the_app_responds_but_a_pdf_is_downloaded_and_errors_are_toasted()
     {
         const string ticket = "TICKET 7\r\nTotal: 12,50 EUR\r\n";
-        using var portal = new Portal((request, response) => Portal.Send(response, "text/plain", Encoding.UTF8.GetBytes(ticket)));
+        string type = "text/plain";
+        using var portal = new Portal((request, response) =>
+        {
+            response.StatusCode = request.Url.AbsolutePath.EndsWith("GONE0001") ? 404 : 200;
+            Portal.Send(response, request.Url.AbsolutePath.EndsWith("PDF00001") ? "application/pdf" : type, Encoding.UTF8.GetBytes(ticket));
+        });
         var printer = new TcpListener(IPAddress.Loopback, 0);
         printer.Start();
         var port = ((IPEndPoint)printer.LocalEndpoint).Port;
@@ -94,13 +102,20 @@ public class JobTests
         });
         var phone = new Phone();
         phone.Save("PrinterMacAddress", "00:11:22:AA:BB:CC");
+        File.WriteAllText(Path.Combine(phone.Downloads, "AOTGP_ABCD1234.txt"), "an earlier ticket");
 
-        var screen = phone.Run($"open {portal.Url}responsecontainer/ABCD1234\n", port);
+        var screen = phone.Run($"open {portal.Url}responsecontainer/ABCD1234\nmenu setup\n", port);
         Assert.Contains("toast: File Printed.", screen);
         Assert.Contains($"page stopped: {portal.Url}responsecontainer/ABCD1234", screen);
+        Assert.True(screen.IndexOf("dialog: ") < screen.IndexOf("toast: File Printed."));
         Assert.Equal(ticket, await printed);
-        Assert.Equal(ticket, File.ReadAllText(Path.Combine(phone.Downloads, "AOTGP_ABCD1234.txt")));
+        Assert.Equal(ticket, File.ReadAllText(Path.Combine(phone.Downloads, "AOTGP_ABCD1234-1.txt")));
 
+        screen = phone.Run($"open {portal.Url}responsecontainer/PDF00001\nopen {portal.Url}responsecontainer/GONE0001\n", port);
+        Assert.Contains("intent: android.intent.action.VIEW", screen);
+        Assert.Contains("toast: Response status code does not indicate success: 404 (Not Found).", screen);
+
+        type = null;
         phone.Save("PrinterMacAddress", "00:11:22:aa:bb:cc");
         screen = phone.Run($"open {portal.Url}responsecontainer/EFGH5678\n", port);
         Assert.Contains("toast: 00:11:22:aa:bb:cc is not a valid Bluetooth address", screen);

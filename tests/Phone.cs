@@ -15,7 +15,7 @@ public sealed class Phone
 
     public string Prefs => Path.Combine(Data, "data", "shared_prefs", "VELLANIA_PREF.xml");
 
-    public string Downloads => Path.Combine(Data, "sdcard", "Download");
+    public string Downloads => Directory.CreateDirectory(Path.Combine(Data, "sdcard", "Download")).FullName;
 
     public void Save(string key, string value)
     {

@@ -1,6 +1,8 @@
 // Stands in for Android's Android.App: activities, dialogs and the download manager, run on .NET.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using Android.Content;
@@ -34,7 +36,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public FragmentManager FragmentManager => new FragmentManager { Activity = this };
 
-        /// <summary>Starts an activity of the given class as Android does: OnCreate with no saved state.</summary>
         public static Activity Start(Type type)
         {
             Current = (Activity)Activator.CreateInstance(type);
@@ -102,7 +103,6 @@ namespace Android.App
 
     public class Dialog
     {
-        /// <summary>The dialog on the screen, if any.</summary>
         public static Dialog Current { get; private set; }
 
         public View ContentView { get; set; }
@@ -148,12 +148,36 @@ namespace Android.App
         VisibleNotifyCompleted = 1
     }
 
+    public enum DownloadStatus
+    {
+        Pending = 1,
+        Successful = 8,
+        Failed = 16
+    }
+
     public class DownloadManager
     {
+        public const string ColumnStatus = "status";
+        public const string ColumnLocalUri = "local_uri";
+
+        private readonly ConcurrentDictionary<long, Request> _downloads = new ConcurrentDictionary<long, Request>();
+
+        public class Query
+        {
+            internal long[] Ids;
+
+            public Query SetFilterById(params long[] ids)
+            {
+                Ids = ids;
+                return this;
+            }
+        }
+
         public class Request
         {
             internal readonly HttpRequestMessage Message;
             internal string Destination;
+            internal volatile DownloadStatus Status = DownloadStatus.Pending;
 
             public Request(Net.Uri uri)
             {
@@ -182,9 +206,16 @@ namespace Android.App
             }
         }
 
-        /// <summary>Fetches the request on a background thread; the file appears whole, or not at all.</summary>
-        public void Enqueue(Request request)
+        /// <summary>Fetches on a background thread; the file appears whole, or not at all, as report-1.pdf if report.pdf is there.</summary>
+        public long Enqueue(Request request)
         {
+            var name = request.Destination;
+            for (var n = 1; File.Exists(request.Destination); n++)
+            {
+                request.Destination = Path.Combine(Path.GetDirectoryName(name), Path.GetFileNameWithoutExtension(name) + "-" + n + Path.GetExtension(name));
+            }
+            var id = _downloads.Count + 1L;
+            _downloads[id] = request;
             new Thread(() =>
             {
                 try
@@ -199,13 +230,41 @@ namespace Android.App
                         response.Content.ReadAsStream().CopyTo(file);
                     }
                     File.Move(part, request.Destination, true);
+                    request.Status = DownloadStatus.Successful;
                     Console.WriteLine("download finished: " + request.Destination);
                 }
                 catch (Exception e)
                 {
+                    request.Status = DownloadStatus.Failed;
                     Console.WriteLine("download failed: " + request.Message.RequestUri + ": " + e.Message);
                 }
             }) { IsBackground = true }.Start();
+            return id;
         }
+
+        /// <summary>A row of status and local URI for each download asked for.</summary>
+        public Database.ICursor InvokeQuery(Query query) => new Cursor { Rows = query.Ids.Where(_downloads.ContainsKey).Select(id => new[] { ((int)_downloads[id].Status).ToString(), new Uri(_downloads[id].Destination).AbsoluteUri }).ToArray() };
+
+        private class Cursor : Database.ICursor
+        {
+            internal string[][] Rows;
+
+            public bool MoveToFirst() => Rows.Length > 0;
+            public int GetColumnIndex(string columnName) => Array.IndexOf(new[] { ColumnStatus, ColumnLocalUri }, columnName);
+            public int GetInt(int columnIndex) => int.Parse(Rows[0][columnIndex]);
+            public string GetString(int columnIndex) => Rows[0][columnIndex];
+            public void Dispose() { }
+        }
+    }
+}
+
+namespace Android.Database
+{
+    public interface ICursor : IDisposable
+    {
+        bool MoveToFirst();
+        int GetColumnIndex(string columnName);
+        int GetInt(int columnIndex);
+        string GetString(int columnIndex);
     }
 }

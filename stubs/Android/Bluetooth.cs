@@ -13,7 +13,6 @@ namespace Android.Bluetooth
     {
         public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
 
-        /// <summary>Takes only six pairs of upper-case hex digits joined by ':'.</summary>
         public BluetoothDevice GetRemoteDevice(string address)
         {
             if (address == null || !Regex.IsMatch(address, "^([0-9A-F]{2}:){5}[0-9A-F]{2}$"))

@@ -27,7 +27,6 @@ namespace Android.Content
 
         public Context ApplicationContext => Application.Context;
 
-        /// <summary>One XML file a name, $ANDROID_DATA/shared_prefs/NAME.xml, as on a device.</summary>
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
         {
             var data = System.Environment.GetEnvironmentVariable("ANDROID_DATA") ?? Path.Combine(Path.GetTempPath(), "android", "data");
@@ -90,6 +89,10 @@ namespace Android.Content
         }
 
         private XElement Entry(string key) => _map.Elements("string").FirstOrDefault(e => (string)e.Attribute("name") == key);
+    }
+
+    public class ActivityNotFoundException : Exception
+    {
     }
 
     public class Intent

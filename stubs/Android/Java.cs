@@ -20,8 +20,6 @@ namespace Java.Util
         {
             _uuid = System.Guid.Parse(uuid);
         }
-
-        public override string ToString() => _uuid.ToString();
     }
 }
 
@@ -72,10 +70,8 @@ namespace Java.IO
     {
         internal Stream Inner;
 
-        /// <summary>True only when a byte can be read without waiting.</summary>
         public bool Ready() => Inner is NetworkStream network && network.DataAvailable;
 
-        /// <summary>Skips up to count bytes that are already there; never waits.</summary>
         public long Skip(long count)
         {
             long skipped = 0;

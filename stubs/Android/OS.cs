@@ -11,7 +11,6 @@ namespace Android.OS
     {
         public const string DirectoryDownloads = "Download";
 
-        /// <summary>A folder under $EXTERNAL_STORAGE, as on a device's shared storage.</summary>
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {
             var storage = System.Environment.GetEnvironmentVariable("EXTERNAL_STORAGE") ?? Path.Combine(Path.GetTempPath(), "android", "sdcard");

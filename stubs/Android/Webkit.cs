@@ -140,7 +140,6 @@ namespace Android.Webkit
 
     public static class URLUtil
     {
-        /// <summary>The Content-Disposition's file name, else the URL path's last segment, else "downloadfile"; an extension from mimeType when it has none.</summary>
         public static string GuessFileName(string url, string contentDisposition, string mimeType)
         {
             string name = null;

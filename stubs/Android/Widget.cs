@@ -35,7 +35,6 @@ namespace Android.Widget
     {
         private bool _checked;
 
-        /// <summary>Checking one button of a RadioGroup unchecks the others.</summary>
         public bool Checked
         {
             get => _checked;

@@ -6,6 +6,7 @@ using Android.Widget;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace VELLANIA.Android
 {
@@ -27,7 +28,7 @@ namespace VELLANIA.Android
             handler.Cancel();
         }
 
-        public override void OnPageStarted(WebView view, string url, Bitmap favicon)
+        public override async void OnPageStarted(WebView view, string url, Bitmap favicon)
         {
             var checkUrl = url.ToString();
 
@@ -38,21 +39,30 @@ namespace VELLANIA.Android
                 //here application is not returning the response to the protected printer web page directly, hence making another call
                 //to check if the response what we got is pdf or not, if it is the pdf then we have to download it
                 //then have to send it to the local protected to the printer
-                var apiCall = new HttpClient();
-                // Blocks the UI thread until a second request to the same URL completes. Failures
-                // throw out of this method uncaught.
-                var response = apiCall.GetAsync(checkUrl);
-                response.Wait();
-                var result = response.Result;
-                result.EnsureSuccessStatusCode();
-                // GetValues throws if the response has no Content-Type header.
-                var headers = result.Content.Headers.GetValues("Content-Type");
-                bool isItPdf = false;
-                foreach (var eachHeader in headers)
+                using var apiCall = new HttpClient();
+                // Blocks the UI thread until a second request to the same URL completes, so that the
+                // page can still be stopped below. A failure is shown and the page loads as usual.
+                HttpResponseMessage result;
+                try
                 {
-                    // The match is exact and case-sensitive on "PDF". Anything else, including
-                    // "application/pdf", counts as not PDF and goes to the printer.
-                    if (eachHeader.Equals("PDF"))
+                    var response = apiCall.GetAsync(checkUrl);
+                    response.Wait();
+                    result = response.Result;
+                    result.EnsureSuccessStatusCode();
+                }
+                catch (System.Exception e)
+                {
+                    Toast.MakeText(activity, e.Message, ToastLength.Long).Show();
+                    return;
+                }
+                // A response with no Content-Type header counts as not PDF.
+                result.Content.Headers.TryGetValues("Content-Type", out var headers);
+                bool isItPdf = false;
+                foreach (var eachHeader in headers ?? new string[0])
+                {
+                    // Any type that names PDF, such as "application/pdf", in any case, counts as PDF.
+                    // Anything else counts as not PDF and goes to the printer.
+                    if (eachHeader.Contains("PDF", System.StringComparison.OrdinalIgnoreCase))
                     {
 
                         isItPdf = true;
@@ -66,7 +76,7 @@ namespace VELLANIA.Android
                     var request = new DownloadManager.Request(global::Android.Net.Uri.Parse(url));
                     // The name uses the last 8 characters of the URL, so the URL must be at least
                     // 8 characters long or Substring throws. URLs with the same ending reuse a
-                    // name, and an existing file can pass the check below early.
+                    // name; DownloadManager then saves the new file under another one.
                     string fileName = "AOTGP_" + url.Substring(url.Length - 8) + ".txt"; ;
 
                     request.SetMimeType("Text");
@@ -76,13 +86,17 @@ namespace VELLANIA.Android
                     request.SetNotificationVisibility(DownloadVisibility.VisibleNotifyCompleted);
                     request.SetDestinationInExternalPublicDir(Environment.DirectoryDownloads, fileName);
                     DownloadManager downloadManager = (DownloadManager)activity.GetSystemService(global::Android.Content.Context.DownloadService);
-                    downloadManager.Enqueue(request);
+                    var downloadId = downloadManager.Enqueue(request);
                     
                     Toast.MakeText(activity, "Downloading File", ToastLength.Long).Show();
+                    // Stops the WebView from showing the response page, which is sent to the
+                    // printer instead.
+                    view.StopLoading();
                     //[To get the stored mac address from the shared preference]
                     string macAddress = VellaniaAppSetting.GetSetting("PrinterMacAddress");
                     // Everything from reading the file through printing is caught here, and the
                     // error message is shown as a toast.
+                    global::Android.Bluetooth.BluetoothSocket sock = null;
                     try
                     {
                         //Getting downloaded content as string
@@ -92,16 +106,18 @@ namespace VELLANIA.Android
                         var documentPath = System.IO.Path.Combine(filePath.AbsolutePath, fileName);
                         bool foundFile = false;
 
-                        // Waits up to 120 seconds on the UI thread for the downloaded file. The
-                        // file can appear before its download has finished.
+                        // Waits up to 120 seconds, without blocking the UI thread, until this download
+                        // has finished, and reads the file where DownloadManager saved it.
                         for (var a = 0; a < 120; a++)
                         {
-                            if (System.IO.File.Exists(documentPath))
+                            using var cursor = downloadManager.InvokeQuery(new DownloadManager.Query().SetFilterById(downloadId));
+                            if (cursor.MoveToFirst() && cursor.GetInt(cursor.GetColumnIndex(DownloadManager.ColumnStatus)) == (int)DownloadStatus.Successful)
                             {
+                                documentPath = new System.Uri(cursor.GetString(cursor.GetColumnIndex(DownloadManager.ColumnLocalUri))).LocalPath;
                                 foundFile = true;
                                 break;
                             }
-                            Thread.Sleep(1000);
+                            await Task.Delay(1000);
                         }
 
                         if (foundFile)
@@ -119,7 +135,7 @@ namespace VELLANIA.Android
                             // Uses the device's first advertised service UUID. It fails if
                             // GetUuids returns null or an empty list.
                             var uuid = remoteDevice.GetUuids().ElementAt(0);
-                            var sock = remoteDevice.CreateInsecureRfcommSocketToServiceRecord(uuid.Uuid);
+                            sock = remoteDevice.CreateInsecureRfcommSocketToServiceRecord(uuid.Uuid);
                             sock.Connect();
                             var bw = new Java.IO.BufferedWriter(new Java.IO.OutputStreamWriter(sock.OutputStream));
                             var br = new Java.IO.BufferedReader(new Java.IO.InputStreamReader(sock.InputStream));
@@ -127,7 +143,7 @@ namespace VELLANIA.Android
                             bw.Flush();
                             // Waits 5 seconds after flushing before closing, giving the printer
                             // time to take the data. The reader calls do not consume any input.
-                            System.Threading.Thread.Sleep(5000);
+                            await Task.Delay(5000);
                             br.Ready();
                             br.Skip(0);
                             br.Close();
@@ -147,11 +163,9 @@ namespace VELLANIA.Android
                     }
                     catch(System.Exception e)
                     {
+                        sock?.Close();
                         Toast.MakeText(activity, e.Message, ToastLength.Long).Show();
                     }
-                    // Stops the WebView from showing the response page once it has been sent to
-                    // the printer.
-                    view.StopLoading();
                 }
             }
 
