@@ -19,8 +19,7 @@ public class SetupDialog : DialogFragment
 
     public static SetupDialog NewInstance(Activity activity)
     {
-        var frag = new SetupDialog(activity);
-        return frag;
+        return new SetupDialog(activity);
     }
 
     /// <summary>
@@ -57,9 +56,8 @@ public class SetupDialog : DialogFragment
             // empty value leaves the layout's default choice.
             if(string.IsNullOrEmpty(savedEnv) == false && savedEnv.Equals(PRODUCTION_DOMAIN) == false)
             {
-                // Despite the variable name, this looks up the test radio button.
-                var prodRadioBtn = dialogView.FindViewById<RadioButton>(Resource.Id.testRadioButton);
-                prodRadioBtn.Checked = true;
+                var testRadioBtn = dialogView.FindViewById<RadioButton>(Resource.Id.testRadioButton);
+                testRadioBtn.Checked = true;
             }
             
             var cancelBtn = dialogView.FindViewById<Button>(Resource.Id.cancelbutton);
@@ -98,7 +96,6 @@ public class SetupDialog : DialogFragment
 
         }
 
-        var alertDialog = builder.Create();
-        return alertDialog;
+        return builder.Create();
     }
 }
