@@ -63,7 +63,7 @@ namespace VELLANIA.Android
 
             //Whenever  any operation like page cloe, page move forward or page back, and when we get the data 
             //then following handler will start working
-            web.SetWebViewClient((WebViewClient)new VELLANIAWebViewClient(this));
+            web.SetWebViewClient(new VELLANIAWebViewClient(this));
             web.SetWebChromeClient(new VELLANIAWebChromeClient(web, this));
 
             // Loads only after both clients are attached, so the first page already gets SSL,
@@ -86,9 +86,9 @@ namespace VELLANIA.Android
                     FragmentTransaction fragmentTx = FragmentManager.BeginTransaction();
 
                     // The activity is passed in so the dialog can recreate it after saving.
-                    SetupDialog dailogFrag = new SetupDialog(this);
+                    SetupDialog dialogFrag = new SetupDialog(this);
 
-                    dailogFrag.Show(fragmentTx, "SetupDialog");
+                    dialogFrag.Show(fragmentTx, "SetupDialog");
                     return true;
                 default:
                     return base.OnOptionsItemSelected(item);

@@ -53,10 +53,10 @@ namespace VELLANIA.Android
             {
                 //Get the shared preference as we did in the previous method
 
-                ISharedPreferences prefernce = Application.Context.GetSharedPreferences(
+                ISharedPreferences preference = Application.Context.GetSharedPreferences(
                     SHARED_PREFERENCE_KEY, FileCreationMode.Private);
                 //Set the variable for preference editor and put the key and value
-                ISharedPreferencesEditor editor = prefernce.Edit();
+                ISharedPreferencesEditor editor = preference.Edit();
                 editor.PutString(settingKey, settingValue);
                 // Commit writes synchronously, so a GetSetting right after it, as in the
                 // activity's recreate, sees the new value.
