@@ -30,11 +30,9 @@ namespace VELLANIA.Android
 
         public override async void OnPageStarted(WebView view, string url, Bitmap favicon)
         {
-            var checkUrl = url.ToString();
-
             // Only URLs containing "responsecontainer" go down the print path. All other pages
             // load normally.
-            if (checkUrl.Contains("responsecontainer"))
+            if (url.Contains("responsecontainer"))
             {
                 //here application is not returning the response to the protected printer web page directly, hence making another call
                 //to check if the response what we got is pdf or not, if it is the pdf then we have to download it
@@ -45,7 +43,7 @@ namespace VELLANIA.Android
                 HttpResponseMessage result;
                 try
                 {
-                    var response = apiCall.GetAsync(checkUrl);
+                    var response = apiCall.GetAsync(url);
                     response.Wait();
                     result = response.Result;
                     result.EnsureSuccessStatusCode();
@@ -77,7 +75,7 @@ namespace VELLANIA.Android
                     // The name uses the last 8 characters of the URL, so the URL must be at least
                     // 8 characters long or Substring throws. URLs with the same ending reuse a
                     // name; DownloadManager then saves the new file under another one.
-                    string fileName = "AOTGP_" + url.Substring(url.Length - 8) + ".txt"; ;
+                    string fileName = "AOTGP_" + url.Substring(url.Length - 8) + ".txt";
 
                     request.SetMimeType("Text");
                     request.SetDescription("Downloading file...");
@@ -93,7 +91,7 @@ namespace VELLANIA.Android
                     // printer instead.
                     view.StopLoading();
                     //[To get the stored mac address from the shared preference]
-                    string macAddress = VellaniaAppSetting.GetSetting("PrinterMacAddress");
+                    string macAddress = VellaniaAppSetting.GetSetting(VellaniaAppSetting.PRINTER_MAC_ADDRESS_KEY);
                     // Everything from reading the file through printing is caught here, and the
                     // error message is shown as a toast.
                     global::Android.Bluetooth.BluetoothSocket sock = null;
@@ -102,7 +100,6 @@ namespace VELLANIA.Android
                         //Getting downloaded content as string
                         string downloadedContent;
                         Java.IO.File filePath = Environment.GetExternalStoragePublicDirectory(Environment.DirectoryDownloads);
-                        var path = Environment.DirectoryDownloads;
                         var documentPath = System.IO.Path.Combine(filePath.AbsolutePath, fileName);
                         bool foundFile = false;
 
