@@ -54,7 +54,7 @@ public class DownloadListener : Java.Lang.Object, IDownloadListener
         Java.IO.File file = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads);
 
         file.SetReadable(true);
-        var documentPath = System.IO.Path.Combine(file.ToString(), fileName);
+        string documentPath = null;
 
         bool foundFile = false;
 

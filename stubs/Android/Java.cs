@@ -37,8 +37,6 @@ namespace Java.IO
         public string AbsolutePath => Path.GetFullPath(_path);
 
         public bool SetReadable(bool readable) => true;
-
-        public override string ToString() => _path;
     }
 
     public class Writer

@@ -99,8 +99,7 @@ namespace VELLANIA.Android
                     {
                         //Getting downloaded content as string
                         string downloadedContent;
-                        Java.IO.File filePath = Environment.GetExternalStoragePublicDirectory(Environment.DirectoryDownloads);
-                        var documentPath = System.IO.Path.Combine(filePath.AbsolutePath, fileName);
+                        string documentPath = null;
                         bool foundFile = false;
 
                         // Waits up to 120 seconds, without blocking the UI thread, until this download
